@@ -110,24 +110,15 @@ internal unsafe partial class Module1
         Module1.Dialog<CDlgSaveAs>(&Module1.beu, &Module1.bev, &Module1.bex, null, 1041),
     };
 
-    // The start: the dialog CLASS names, or the welcome screen with the migration dialog created hidden
-    // behind it. The dialog shown last takes the actions read from standard input until it ends.
+    // The start: the dialog CLASS names, by default the welcome screen. The dialog shown last takes the actions
+    // read from standard input until it ends.
     internal static int Main(string[] args)
     {
-        DialogClass cls = Array.Find(Module1.dialogs, d => d.name == (args.Length > 0 ? args[0] : "CDlgPstTo365WelcomeScreen"));
-        if (cls == null)
+        if (Module1.Open(args.Length > 0 ? args[0] : "CDlgPstTo365WelcomeScreen") == null)
         {
             Console.Error.WriteLine("usage: Program.exe [" + string.Join("|", Array.ConvertAll(Module1.dialogs, d => d.name)) + "]");
             return 1;
         }
-        byte* p = (byte*)Module1.@new(cls.size);
-        if (args.Length == 0)
-        {
-            void* migration = Module1.@new(Module1.dialogs[5].size);
-            Module1.Create(migration, Module1.dialogs[5], false);
-            *(int*)(p + 4536) = (int)migration;
-        }
-        Module1.Create(p, cls, true);
         for (string line; !W(active).ended && (line = Console.ReadLine()) != null;)
         {
             Module1.Act(active, line.Split(' '));
@@ -137,6 +128,26 @@ internal unsafe partial class Module1
             Console.WriteLine("end code " + W(active).endCode);
         }
         return 0;
+    }
+
+    // Creates and shows the dialog of that class; the welcome screen with the migration dialog created hidden
+    // behind it, its address at 4536.
+    internal static byte* Open(string name)
+    {
+        DialogClass cls = Array.Find(Module1.dialogs, d => d.name == name);
+        if (cls == null)
+        {
+            return null;
+        }
+        byte* p = (byte*)Module1.@new(cls.size);
+        if (cls == Module1.dialogs[6])
+        {
+            void* migration = Module1.@new(Module1.dialogs[5].size);
+            Module1.Create(migration, Module1.dialogs[5], false);
+            *(int*)(p + 4536) = (int)migration;
+        }
+        Module1.Create(p, cls, true);
+        return p;
     }
 
     internal static void Act(int hDlg, string[] action)
