@@ -9,7 +9,7 @@ using ATL;
 internal unsafe partial class Module1
 {
     const uint HeapSize = 64u << 20;
-    static byte* heapNext;
+    static byte* heapNext, heapEnd;
     // Live blocks and their sizes; freed blocks wait by size for the next new of that size.
     internal static readonly Dictionary<int, uint> heapBlocks = new Dictionary<int, uint>();
     static readonly Dictionary<uint, Stack<int>> heapFree = new Dictionary<uint, Stack<int>>();
@@ -28,6 +28,7 @@ internal unsafe partial class Module1
             {
                 throw new OutOfMemoryException("no memory below 2 GB for the 32-bit code: mmap gave " + ((long)heapNext).ToString("x"));
             }
+            heapEnd = heapNext + HeapSize;
         }
         size = (size + 7) & ~7u;
         int p;
@@ -38,6 +39,10 @@ internal unsafe partial class Module1
             {
                 ((byte*)p)[i] = 0;
             }
+        }
+        else if (heapEnd - heapNext < size)
+        {
+            throw new OutOfMemoryException("the region below 2 GB is used up");
         }
         else
         {
