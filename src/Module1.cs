@@ -246,7 +246,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static CCommonAsposeManager awf(dj* p)
+    internal static CCommonAsposeManager awf(gcroot* p)
     {
         // The slot holds a GCHandle from awh cast to 32 bits. After awi zeroes it, this cast
         // throws instead of returning null.
@@ -255,7 +255,7 @@ internal unsafe partial class Module1
         return (CCommonAsposeManager)handle.Target;
     }
 
-    internal static dj* awh(dj* p, CCommonAsposeManager t)
+    internal static gcroot* awh(gcroot* p, CCommonAsposeManager t)
     {
         // Allocates a normal handle that keeps the manager alive until awi frees it. Each call
         // needs exactly one matching awi.
@@ -266,7 +266,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void awi(dj* p)
+    internal static void awi(gcroot* p)
     {
         IntPtr value = new IntPtr(*(int*)p);
         GCHandle handle = (GCHandle)value;
@@ -277,7 +277,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static CCommonAsposeManager awk(dj* p)
+    internal static CCommonAsposeManager awk(gcroot* p)
     {
         IntPtr value = new IntPtr(*(int*)p);
         GCHandle handle = (GCHandle)value;
@@ -377,14 +377,14 @@ internal unsafe partial class Module1
     /// Resets the list to empty and releases its block chain through bqu. Unlike axm, no element is
     /// torn down, so node data must need no per-element cleanup.
     /// </summary>
-    internal static void awu(cr* p)
+    internal static void awu(CGridRowList* p)
     {
-        cr.CNode* pNode = (cr.CNode*)*(int*)((byte*)p + 4);
+        CGridRowList.CNode* pNode = (CGridRowList.CNode*)*(int*)((byte*)p + 4);
         if (pNode != null)
         {
             do
             {
-                pNode = (cr.CNode*)*(int*)pNode;
+                pNode = (CGridRowList.CNode*)*(int*)pNode;
             }
             while (pNode != null);
         }
@@ -484,12 +484,12 @@ internal unsafe partial class Module1
     /// Tears down each element with bmu before the blocks are released. The fields are zeroed only
     /// after the walk, because the walk reads the head at offset 4.
     /// </summary>
-    internal static void axm(n* p)
+    internal static void axm(CStringTList* p)
     {
-        n.CNode* pNode;
-        for (pNode = (n.CNode*)*(int*)((byte*)p + 4); pNode != null; pNode = (n.CNode*)*(int*)pNode)
+        CStringTList.CNode* pNode;
+        for (pNode = (CStringTList.CNode*)*(int*)((byte*)p + 4); pNode != null; pNode = (CStringTList.CNode*)*(int*)pNode)
         {
-            Module1.bmu((m*)((byte*)pNode + 8));
+            Module1.bmu((CStringT*)((byte*)pNode + 8));
         }
         *(int*)((byte*)p + 12) = 0;
         *(int*)((byte*)p + 16) = 0;
@@ -550,7 +550,7 @@ internal unsafe partial class Module1
 
     internal static void ayv(ST_IMAP_INFO* p)
     {
-        Module1.bmu((m*)((byte*)p + 8));
+        Module1.bmu((CStringT*)((byte*)p + 8));
     }
 
     internal static void ayw(CBCGPGridCtrlFilter1* p)
@@ -664,14 +664,14 @@ internal unsafe partial class Module1
     /// <summary>
     /// Null input on either side throws. The result is 1 when bna returns 0 and 0 otherwise.
     /// </summary>
-    internal static int azu(m* pElement1, m* pElement2)
+    internal static int azu(CStringT* pElement1, CStringT* pElement2)
     {
         if (pElement1 == null || pElement2 == null)
         {
             AfxThrowInvalidArgException();
         }
         int result;
-        if (Module1.bna(pElement1, Module1.bmr((bh*)pElement2)) != 0)
+        if (Module1.bna(pElement1, Module1.bmr((CSimpleStringT*)pElement2)) != 0)
         {
             result = 0;
         }
@@ -903,16 +903,16 @@ internal unsafe partial class Module1
     /// Finds the first node whose row pointer equals searchValue, comparing addresses only. With a
     /// position given, the search starts at the node after it. Returns null when nothing matches.
     /// </summary>
-    internal static __POSITION* bcp(cr* p, CBCGPGridRow* searchValue, __POSITION* startAfter)
+    internal static __POSITION* bcp(CGridRowList* p, CBCGPGridRow* searchValue, __POSITION* startAfter)
     {
-        cr.CNode* pNode;
+        CGridRowList.CNode* pNode;
         if (startAfter == null)
         {
-            pNode = (cr.CNode*)*(int*)((byte*)p + 4);
+            pNode = (CGridRowList.CNode*)*(int*)((byte*)p + 4);
         }
         else
         {
-            pNode = (cr.CNode*)*(int*)startAfter;
+            pNode = (CGridRowList.CNode*)*(int*)startAfter;
         }
         while (pNode != null)
         {
@@ -926,7 +926,7 @@ internal unsafe partial class Module1
             {
                 return (__POSITION*)pNode;
             }
-            pNode = (cr.CNode*)*(int*)pNode;
+            pNode = (CGridRowList.CNode*)*(int*)pNode;
         }
         return null;
     }
@@ -935,9 +935,9 @@ internal unsafe partial class Module1
     /// Returns one node to the free list at offset 16 after destroying its element. When the count
     /// reaches 0 the whole list is reset through axm, which also releases the blocks.
     /// </summary>
-    internal static void bcr(n* p, n.CNode* pNode)
+    internal static void bcr(CStringTList* p, CStringTList.CNode* pNode)
     {
-        Module1.bmu((m*)((byte*)pNode + 8));
+        Module1.bmu((CStringT*)((byte*)pNode + 8));
         *(int*)pNode = *(int*)((byte*)p + 16);
         *(int*)((byte*)p + 16) = (int)pNode;
         *(int*)((byte*)p + 12) = *(int*)((byte*)p + 12) - 1;

@@ -71,6 +71,6 @@ internal struct Crc32 { }
 
 // gcroot<CCommonAsposeManager>: a 4-byte GCHandle.
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct dj { }
+internal struct gcroot { }
 
 internal sealed class CCommonAsposeManager { }

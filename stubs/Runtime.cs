@@ -70,18 +70,18 @@ internal unsafe partial class Module1
     }
 
     // CStringT: the destructor, Compare (ordinal, 0 when equal) and GetString.
-    internal static void bmu(m* p)
+    internal static void bmu(CStringT* p)
     {
         Module1.delete((void*)*(int*)p);
         *(int*)p = 0;
     }
 
-    internal static int bna(m* p, char* psz)
+    internal static int bna(CStringT* p, char* psz)
     {
-        return string.CompareOrdinal(new string(Module1.bmr((bh*)p)), new string(psz));
+        return string.CompareOrdinal(new string(Module1.bmr((CSimpleStringT*)p)), new string(psz));
     }
 
-    internal static char* bmr(bh* p)
+    internal static char* bmr(CSimpleStringT* p)
     {
         return (char*)*(int*)p;
     }

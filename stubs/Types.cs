@@ -81,15 +81,16 @@ internal unsafe struct AFX_MSGMAP_ENTRY
 
 internal unsafe struct AFX_MSGMAP { public AFX_MSGMAP_ENTRY* lpEntries; }
 
-// CList: head 4, tail 8, count 12, free list 16, blocks 20; a node: next 0, previous 4, data 8.
+// CList: head 4, tail 8, count 12, free list 16, blocks 20; a node: next 0, previous 4, data 8. CGridRowList
+// holds CBCGPGridRow pointers, CStringTList strings; o and fe hold 4-byte elements that need no teardown.
 [StructLayout(LayoutKind.Sequential, Size = 28)]
-internal struct cr { [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct CNode { } }
+internal struct CGridRowList { [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct CNode { } }
 
 [StructLayout(LayoutKind.Sequential, Size = 28)]
 internal struct o { [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct CNode { } }
 
 [StructLayout(LayoutKind.Sequential, Size = 28)]
-internal struct n { [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct CNode { } }
+internal struct CStringTList { [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct CNode { } }
 
 [StructLayout(LayoutKind.Sequential, Size = 28)]
 internal struct fe { [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct CNode { } }
@@ -149,8 +150,8 @@ namespace ATL
 
     // CStringT and CSimpleStringT: a 4-byte pointer to characters that the string owns.
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct m { }
+    internal struct CStringT { }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct bh { }
+    internal struct CSimpleStringT { }
 }

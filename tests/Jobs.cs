@@ -263,7 +263,7 @@ public unsafe class Jobs
     [Fact]
     public void ManagerHandleSlot()
     {
-        dj* slot = (dj*)Module1.@new(4);
+        gcroot* slot = (gcroot*)Module1.@new(4);
         CCommonAsposeManager manager = new CCommonAsposeManager();
         Module1.awh(slot, manager);
         Assert.Same(manager, Module1.awf(slot));
@@ -337,11 +337,11 @@ public unsafe class Jobs
     {
         byte* list = List(0x100, 0x200, 0x100);
         int first = *(int*)(list + 4), last = *(int*)(list + 8), block = *(int*)(list + 20);
-        Assert.Equal(first, (int)Module1.bcp((cr*)list, (CBCGPGridRow*)0x100, null));
-        Assert.Equal(last, (int)Module1.bcp((cr*)list, (CBCGPGridRow*)0x100, (__POSITION*)first));
-        Assert.True(Module1.bcp((cr*)list, (CBCGPGridRow*)0x100, (__POSITION*)last) == null);
-        Assert.True(Module1.bcp((cr*)list, (CBCGPGridRow*)0x300, null) == null);
-        Module1.awu((cr*)list);
+        Assert.Equal(first, (int)Module1.bcp((CGridRowList*)list, (CBCGPGridRow*)0x100, null));
+        Assert.Equal(last, (int)Module1.bcp((CGridRowList*)list, (CBCGPGridRow*)0x100, (__POSITION*)first));
+        Assert.True(Module1.bcp((CGridRowList*)list, (CBCGPGridRow*)0x100, (__POSITION*)last) == null);
+        Assert.True(Module1.bcp((CGridRowList*)list, (CBCGPGridRow*)0x300, null) == null);
+        Module1.awu((CGridRowList*)list);
         Assert.Equal(new int[6], new[] { *(int*)(list + 4), *(int*)(list + 8), *(int*)(list + 12), *(int*)(list + 16), *(int*)(list + 20), Live(block) ? 1 : 0 });
     }
 
@@ -351,20 +351,20 @@ public unsafe class Jobs
         int a = Text("x"), b = Text("y");
         byte* list = List(a, b);
         int first = *(int*)(list + 4), second = *(int*)(list + 8), block = *(int*)(list + 20);
-        Assert.Equal(1, Module1.azu((m*)(first + 8), (m*)&a));
-        Assert.Equal(0, Module1.azu((m*)(first + 8), (m*)(second + 8)));
-        Assert.Throws<CInvalidArgException>(() => Module1.azu((m*)(first + 8), null));
+        Assert.Equal(1, Module1.azu((CStringT*)(first + 8), (CStringT*)&a));
+        Assert.Equal(0, Module1.azu((CStringT*)(first + 8), (CStringT*)(second + 8)));
+        Assert.Throws<CInvalidArgException>(() => Module1.azu((CStringT*)(first + 8), null));
         // RemoveHead: the node is unlinked, then freed.
         *(int*)(list + 4) = second;
-        Module1.bcr((n*)list, (n.CNode*)first);
+        Module1.bcr((CStringTList*)list, (CStringTList.CNode*)first);
         Assert.Equal((first, 1), (*(int*)(list + 16), *(int*)(list + 12)));
         Assert.False(Live(a));
-        Module1.axm((n*)list);
+        Module1.axm((CStringTList*)list);
         Assert.Equal((0, 0, 0, 0), (*(int*)(list + 4), *(int*)(list + 12), *(int*)(list + 16), *(int*)(list + 20)));
         Assert.False(Live(b) || Live(block));
         list = List(Text("z"));
         block = *(int*)(list + 20);
-        Module1.bcr((n*)list, (n.CNode*)*(int*)(list + 4));
+        Module1.bcr((CStringTList*)list, (CStringTList.CNode*)*(int*)(list + 4));
         Assert.Equal((0, 0, 0), (*(int*)(list + 4), *(int*)(list + 16), *(int*)(list + 20)));
         Assert.False(Live(block));
     }
