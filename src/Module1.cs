@@ -120,38 +120,38 @@ internal unsafe partial class Module1
     {
         // 240 is BM_GETCHECK on the control's window handle at offset 32. Controls 1013 and 1014
         // are enabled only while 1012 is checked.
-        if (SendMessageW(*(int*)((byte*)Module1.bnp((CWnd*)p, 1012) + 32), 240u, 0u, 0) != 0)
+        if (SendMessageW(*(int*)((byte*)Module1.GetDlgItem((CWnd*)p, 1012) + 32), 240u, 0u, 0) != 0)
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1013), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1014), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1013), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1014), 1);
         }
         else
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1013), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1014), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1013), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1014), 0);
         }
     }
 
     internal static void avp(CDlg365Filters* p)
     {
         // All six controls 1016 to 1021 follow the check state of 1015 together.
-        if (SendMessageW(*(int*)((byte*)Module1.bnp((CWnd*)p, 1015) + 32), 240u, 0u, 0) != 0)
+        if (SendMessageW(*(int*)((byte*)Module1.GetDlgItem((CWnd*)p, 1015) + 32), 240u, 0u, 0) != 0)
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1016), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1017), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1018), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1019), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1020), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1021), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1016), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1017), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1018), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1019), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1020), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1021), 1);
         }
         else
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1016), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1017), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1018), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1019), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1020), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1021), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1016), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1017), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1018), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1019), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1020), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1021), 0);
         }
     }
 
@@ -159,16 +159,16 @@ internal unsafe partial class Module1
     {
         // Checking 1033 enables both controls, then avv runs so that 1034 also respects 1060. This
         // call must come after the enables or 1034 would stay enabled.
-        if (SendMessageW(*(int*)((byte*)Module1.bnp((CWnd*)p, 1033) + 32), 240u, 0u, 0) != 0)
+        if (SendMessageW(*(int*)((byte*)Module1.GetDlgItem((CWnd*)p, 1033) + 32), 240u, 0u, 0) != 0)
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1034), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1060), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1034), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1060), 1);
             Module1.avv(p);
         }
         else
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1034), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1060), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1034), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1060), 0);
         }
     }
 
@@ -180,13 +180,13 @@ internal unsafe partial class Module1
     internal static void avv(CDlg365Filters* p)
     {
         // 1034 is the inverse of 1060's check, so only one of the two options can be edited.
-        if (SendMessageW(*(int*)((byte*)Module1.bnp((CWnd*)p, 1060) + 32), 240u, 0u, 0) != 0)
+        if (SendMessageW(*(int*)((byte*)Module1.GetDlgItem((CWnd*)p, 1060) + 32), 240u, 0u, 0) != 0)
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1034), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1034), 0);
         }
         else
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1034), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1034), 1);
         }
     }
 
@@ -613,23 +613,23 @@ internal unsafe partial class Module1
         // other.
         if (SendMessageW(*(int*)((byte*)p + 6816), 240u, 0u, 0) != 0)
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1001), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1004), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1030), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1005), 1);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1006), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1001), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1004), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1030), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1005), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1006), 1);
             // While the first group is active, 1010 is disabled directly, whatever 1015's state.
-            Module1.bpe(Module1.bnp((CWnd*)p, 1015), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1010), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1015), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1010), 0);
         }
         else
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1001), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1004), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1030), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1005), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1006), 0);
-            Module1.bpe(Module1.bnp((CWnd*)p, 1015), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1001), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1004), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1030), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1005), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1006), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1015), 1);
             // 1010 then follows 1015's check instead of being forced on.
             Module1.azs(p);
         }
@@ -651,13 +651,13 @@ internal unsafe partial class Module1
 
     internal static void azs(CDlgMailBoxSelection* p)
     {
-        if (SendMessageW(*(int*)((byte*)Module1.bnp((CWnd*)p, 1015) + 32), 240u, 0u, 0) != 0)
+        if (SendMessageW(*(int*)((byte*)Module1.GetDlgItem((CWnd*)p, 1015) + 32), 240u, 0u, 0) != 0)
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1010), 1);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1010), 1);
         }
         else
         {
-            Module1.bpe(Module1.bnp((CWnd*)p, 1010), 0);
+            Module1.EnableWindow(Module1.GetDlgItem((CWnd*)p, 1010), 0);
         }
     }
 
@@ -1065,7 +1065,7 @@ internal unsafe partial class Module1
     internal static void bdm(CDlgPstTo365WelcomeScreen* p, uint nType, int cx, int cy)
     {
         Module1.brp((CBCGPDialog*)p, nType, cx, cy);
-        CWnd* ptr = Module1.bnp((CWnd*)p, 1001);
+        CWnd* ptr = Module1.GetDlgItem((CWnd*)p, 1001);
         // With the flag at 4540 set, control 1001 is anchored bottom-right as a 60 by 20 box. At
         // 800 by 600 it sits at (730, 560), and control 1002 is not moved.
         if (*((byte*)p + 4540) != 0)
@@ -1203,9 +1203,9 @@ internal unsafe partial class Module1
     internal static int bex(CDlgSaveAs* p)
     {
         Module1.bnr((CBCGPDialog*)p);
-        // Checks control 1041 during init. bnp's result is used without a null test, so the dialog
+        // Checks control 1041 during init. GetDlgItem's result is used without a null test, so the dialog
         // template must contain 1041.
-        SendMessageW(*(int*)((byte*)Module1.bnp((CWnd*)p, 1041) + 32), 241u, 1u, 0);
+        SendMessageW(*(int*)((byte*)Module1.GetDlgItem((CWnd*)p, 1041) + 32), 241u, 1u, 0);
         return 1;
     }
 }

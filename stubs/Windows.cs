@@ -307,7 +307,7 @@ internal unsafe partial class Module1
     }
 
     // CWnd::GetDlgItem: the control object DDX attached, else one the stand-in keeps for that window.
-    internal static CWnd* bnp(CWnd* p, int nID)
+    internal static CWnd* GetDlgItem(CWnd* p, int nID)
     {
         int hWnd = GetDlgItem(*(int*)((byte*)p + 32), nID);
         if (hWnd == 0)
@@ -333,7 +333,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static int bpe(CWnd* p, int bEnable)
+    internal static int EnableWindow(CWnd* p, int bEnable)
     {
         return EnableWindow(*(int*)((byte*)p + 32), bEnable);
     }
