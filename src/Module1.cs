@@ -27,7 +27,7 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static Crc32* atv(Crc32* p)
+    internal static Crc32* Constructor(Crc32* p)
     {
         *(int*)p = 0;
         return p;
@@ -37,7 +37,7 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static void atz(Crc32* p, uint crc)
+    internal static void SetValue(Crc32* p, uint crc)
     {
         *(int*)p = (int)crc;
     }
@@ -190,13 +190,13 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void awc(CComBSTR* p)
+    internal static void Destructor(CComBSTR* p)
     {
         SysFreeString(*(int*)p);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool awe(COleDateTime* p, COleDateTime* date)
+    internal static bool OperatorGreater(COleDateTime* p, COleDateTime* date)
     {
         // Returns true only when both dates have status 0 and this one is strictly later; if
         // either status is nonzero the answer is false, so it is not the negation of "earlier or
@@ -246,19 +246,19 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static CCommonAsposeManager awf(gcroot* p)
+    internal static CCommonAsposeManager OperatorConvert(gcroot* p)
     {
-        // The slot holds a GCHandle from awh cast to 32 bits. After awi zeroes it, this cast
+        // The slot holds a GCHandle from the constructor cast to 32 bits. After the destructor zeroes it, this cast
         // throws instead of returning null.
         IntPtr value = new IntPtr(*(int*)p);
         GCHandle handle = (GCHandle)value;
         return (CCommonAsposeManager)handle.Target;
     }
 
-    internal static gcroot* awh(gcroot* p, CCommonAsposeManager t)
+    internal static gcroot* Constructor(gcroot* p, CCommonAsposeManager t)
     {
-        // Allocates a normal handle that keeps the manager alive until awi frees it. Each call
-        // needs exactly one matching awi.
+        // Allocates a normal handle that keeps the manager alive until the destructor frees it. Each call
+        // needs exactly one matching destructor.
         IntPtr value = (IntPtr)GCHandle.Alloc(t);
         *(int*)p = (int)value.ToPointer();
         return p;
@@ -266,35 +266,35 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void awi(gcroot* p)
+    internal static void Destructor(gcroot* p)
     {
         IntPtr value = new IntPtr(*(int*)p);
         GCHandle handle = (GCHandle)value;
-        // Frees the handle and zeroes the slot, so a later awf or awk on this slot cannot reach a
+        // Frees the handle and zeroes the slot, so a later OperatorConvert or OperatorArrow cannot reach a
         // stale target.
         handle.Free();
         *(int*)p = 0;
     }
 
     [SecuritySafeCritical]
-    internal static CCommonAsposeManager awk(gcroot* p)
+    internal static CCommonAsposeManager OperatorArrow(gcroot* p)
     {
         IntPtr value = new IntPtr(*(int*)p);
         GCHandle handle = (GCHandle)value;
         return (CCommonAsposeManager)handle.Target;
     }
 
-    internal static void awm(_variant_t* p)
+    internal static void Destructor(_variant_t* p)
     {
         VariantClear((tagVARIANT*)p);
     }
 
-    internal static void awn(COleVariant* p)
+    internal static void Destructor(COleVariant* p)
     {
         VariantClear((tagVARIANT*)p);
     }
 
-    internal static COleVariant* awo(COleVariant* p, char* lpszSrc)
+    internal static COleVariant* Constructor(COleVariant* p, char* lpszSrc)
     {
         *(short*)p = 0;
         Module1.bpv(p, lpszSrc);
@@ -305,7 +305,7 @@ internal unsafe partial class Module1
     /// Serialises nCount row pointers as raw 4-byte values. A null array is accepted only when
     /// nCount is 0.
     /// </summary>
-    internal static void awq(CArchive* ar, CBCGPGridRow** pElements, int nCount)
+    internal static void SerializeElements(CArchive* ar, CBCGPGridRow** pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -374,10 +374,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Resets the list to empty and releases its block chain through bqu. Unlike axm, no element is
-    /// torn down, so node data must need no per-element cleanup.
+    /// Resets the list to empty and releases its block chain through bqu. Unlike the string list's
+    /// RemoveAll, no element is torn down, so node data must need no per-element cleanup.
     /// </summary>
-    internal static void awu(CGridRowList* p)
+    internal static void RemoveAll(CGridRowList* p)
     {
         CGridRowList.CNode* pNode = (CGridRowList.CNode*)*(int*)((byte*)p + 4);
         if (pNode != null)
@@ -397,10 +397,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Same chunked raw transfer as awq, for plain ints. A zero count with a null array does
+    /// Same chunked raw transfer as for row pointers, for plain ints. A zero count with a null array does
     /// nothing.
     /// </summary>
-    internal static void axa(CArchive* ar, int* pElements, int nCount)
+    internal static void SerializeElements(CArchive* ar, int* pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -461,7 +461,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void axl(o* p)
+    internal static void RemoveAll(o* p)
     {
         o.CNode* pNode = (o.CNode*)*(int*)((byte*)p + 4);
         if (pNode != null)
@@ -484,7 +484,7 @@ internal unsafe partial class Module1
     /// Tears down each element with bmu before the blocks are released. The fields are zeroed only
     /// after the walk, because the walk reads the head at offset 4.
     /// </summary>
-    internal static void axm(CStringTList* p)
+    internal static void RemoveAll(CStringTList* p)
     {
         CStringTList.CNode* pNode;
         for (pNode = (CStringTList.CNode*)*(int*)((byte*)p + 4); pNode != null; pNode = (CStringTList.CNode*)*(int*)pNode)
@@ -503,7 +503,7 @@ internal unsafe partial class Module1
     /// -2147024882 is E_OUTOFMEMORY and becomes an MFC memory exception. Every other HRESULT is
     /// thrown as an OLE exception, so this method never returns.
     /// </summary>
-    internal static void axn(int hr)
+    internal static void AtlThrowImpl(int hr)
     {
         if (hr == -2147024882)
         {
@@ -664,7 +664,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Null input on either side throws. The result is 1 when bna returns 0 and 0 otherwise.
     /// </summary>
-    internal static int azu(CStringT* pElement1, CStringT* pElement2)
+    internal static int CompareElements(CStringT* pElement1, CStringT* pElement2)
     {
         if (pElement1 == null || pElement2 == null)
         {
@@ -903,7 +903,7 @@ internal unsafe partial class Module1
     /// Finds the first node whose row pointer equals searchValue, comparing addresses only. With a
     /// position given, the search starts at the node after it. Returns null when nothing matches.
     /// </summary>
-    internal static __POSITION* bcp(CGridRowList* p, CBCGPGridRow* searchValue, __POSITION* startAfter)
+    internal static __POSITION* Find(CGridRowList* p, CBCGPGridRow* searchValue, __POSITION* startAfter)
     {
         CGridRowList.CNode* pNode;
         if (startAfter == null)
@@ -933,9 +933,9 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Returns one node to the free list at offset 16 after destroying its element. When the count
-    /// reaches 0 the whole list is reset through axm, which also releases the blocks.
+    /// reaches 0 the whole list is reset through RemoveAll, which also releases the blocks.
     /// </summary>
-    internal static void bcr(CStringTList* p, CStringTList.CNode* pNode)
+    internal static void FreeNode(CStringTList* p, CStringTList.CNode* pNode)
     {
         Module1.bmu((CStringT*)((byte*)pNode + 8));
         *(int*)pNode = *(int*)((byte*)p + 16);
@@ -943,14 +943,14 @@ internal unsafe partial class Module1
         *(int*)((byte*)p + 12) = *(int*)((byte*)p + 12) - 1;
         if (*(int*)((byte*)p + 12) == 0)
         {
-            Module1.axm(p);
+            Module1.RemoveAll(p);
         }
     }
 
     /// <summary>
-    /// Same chunked raw transfer as awq, for grid item pointers.
+    /// Same chunked raw transfer as for row pointers, for grid item pointers.
     /// </summary>
-    internal static void bcv(CArchive* ar, CBCGPGridItem** pElements, int nCount)
+    internal static void SerializeElements(CArchive* ar, CBCGPGridItem** pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -1011,7 +1011,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void bcz(fe* p)
+    internal static void RemoveAll(fe* p)
     {
         fe.CNode* pNode = (fe.CNode*)*(int*)((byte*)p + 4);
         if (pNode != null)

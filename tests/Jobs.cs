@@ -245,7 +245,7 @@ public unsafe class Jobs
     static bool Later(double left, double right, int rightStatus = 0)
     {
         COleDateTime a = new COleDateTime { m_dt = left }, b = new COleDateTime { m_dt = right, m_status = rightStatus };
-        return Module1.awe(&a, &b);
+        return Module1.OperatorGreater(&a, &b);
     }
 
     [Fact]
@@ -265,12 +265,12 @@ public unsafe class Jobs
     {
         gcroot* slot = (gcroot*)Module1.@new(4);
         CCommonAsposeManager manager = new CCommonAsposeManager();
-        Module1.awh(slot, manager);
-        Assert.Same(manager, Module1.awf(slot));
-        Assert.Same(manager, Module1.awk(slot));
-        Module1.awi(slot);
+        Module1.Constructor(slot, manager);
+        Assert.Same(manager, Module1.OperatorConvert(slot));
+        Assert.Same(manager, Module1.OperatorArrow(slot));
+        Module1.Destructor(slot);
         Assert.Equal(0, *(int*)slot);
-        Assert.ThrowsAny<InvalidOperationException>(() => Module1.awf(slot));
+        Assert.ThrowsAny<InvalidOperationException>(() => Module1.OperatorConvert(slot));
     }
 
     [Fact]
@@ -279,12 +279,12 @@ public unsafe class Jobs
         tagVARIANT* variant = (tagVARIANT*)Module1.@new(16);
         fixed (char* text = "abc")
         {
-            Module1.awo((COleVariant*)variant, text);
+            Module1.Constructor((COleVariant*)variant, text);
         }
         int bstr = variant->bstrVal;
         Assert.Equal(8, variant->vt);
         Assert.Equal("abc", new string((char*)bstr));
-        Module1.awn((COleVariant*)variant);
+        Module1.Destructor((COleVariant*)variant);
         Assert.Equal(0, variant->vt);
         Assert.False(Live(bstr - 4));
         CComBSTR* owner = (CComBSTR*)Module1.@new(4);
@@ -293,7 +293,7 @@ public unsafe class Jobs
             *(int*)owner = Module1.SysAllocString(text);
         }
         int held = *(int*)owner;
-        Module1.awc(owner);
+        Module1.Destructor(owner);
         Assert.False(Live(held - 4));
     }
 
@@ -305,7 +305,7 @@ public unsafe class Jobs
         int start = store->m_lpBufCur;
         fixed (int* p = rows)
         {
-            Module1.awq(store, (CBCGPGridRow**)p, 3);
+            Module1.SerializeElements(store, (CBCGPGridRow**)p, 3);
         }
         Assert.Equal(0x2000, *(int*)(start + 4));
         CArchive* load = Archive(1, 0);
@@ -314,7 +314,7 @@ public unsafe class Jobs
         int[] items = new int[3];
         fixed (int* p = items)
         {
-            Module1.bcv(load, (CBCGPGridItem**)p, 3);
+            Module1.SerializeElements(load, (CBCGPGridItem**)p, 3);
         }
         Assert.Equal(rows, items);
     }
@@ -324,11 +324,11 @@ public unsafe class Jobs
     {
         CArchive* load = Archive(1, 8);
         int* values = (int*)Module1.@new(12);
-        Assert.Equal(3, Assert.Throws<CArchiveException>(() => Module1.axa(load, values, 3)).m_cause);
-        Assert.Throws<CInvalidArgException>(() => Module1.axa(load, null, 1));
+        Assert.Equal(3, Assert.Throws<CArchiveException>(() => Module1.SerializeElements(load, values, 3)).m_cause);
+        Assert.Throws<CInvalidArgException>(() => Module1.SerializeElements(load, (int*)null, 1));
         CArchive* store = Archive(0, 4);
         int start = store->m_lpBufCur;
-        Module1.axa(store, null, 0);
+        Module1.SerializeElements(store, (int*)null, 0);
         Assert.Equal(start, store->m_lpBufCur);
     }
 
@@ -337,11 +337,11 @@ public unsafe class Jobs
     {
         byte* list = List(0x100, 0x200, 0x100);
         int first = *(int*)(list + 4), last = *(int*)(list + 8), block = *(int*)(list + 20);
-        Assert.Equal(first, (int)Module1.bcp((CGridRowList*)list, (CBCGPGridRow*)0x100, null));
-        Assert.Equal(last, (int)Module1.bcp((CGridRowList*)list, (CBCGPGridRow*)0x100, (__POSITION*)first));
-        Assert.True(Module1.bcp((CGridRowList*)list, (CBCGPGridRow*)0x100, (__POSITION*)last) == null);
-        Assert.True(Module1.bcp((CGridRowList*)list, (CBCGPGridRow*)0x300, null) == null);
-        Module1.awu((CGridRowList*)list);
+        Assert.Equal(first, (int)Module1.Find((CGridRowList*)list, (CBCGPGridRow*)0x100, null));
+        Assert.Equal(last, (int)Module1.Find((CGridRowList*)list, (CBCGPGridRow*)0x100, (__POSITION*)first));
+        Assert.True(Module1.Find((CGridRowList*)list, (CBCGPGridRow*)0x100, (__POSITION*)last) == null);
+        Assert.True(Module1.Find((CGridRowList*)list, (CBCGPGridRow*)0x300, null) == null);
+        Module1.RemoveAll((CGridRowList*)list);
         Assert.Equal(new int[6], new[] { *(int*)(list + 4), *(int*)(list + 8), *(int*)(list + 12), *(int*)(list + 16), *(int*)(list + 20), Live(block) ? 1 : 0 });
     }
 
@@ -351,20 +351,20 @@ public unsafe class Jobs
         int a = Text("x"), b = Text("y");
         byte* list = List(a, b);
         int first = *(int*)(list + 4), second = *(int*)(list + 8), block = *(int*)(list + 20);
-        Assert.Equal(1, Module1.azu((CStringT*)(first + 8), (CStringT*)&a));
-        Assert.Equal(0, Module1.azu((CStringT*)(first + 8), (CStringT*)(second + 8)));
-        Assert.Throws<CInvalidArgException>(() => Module1.azu((CStringT*)(first + 8), null));
+        Assert.Equal(1, Module1.CompareElements((CStringT*)(first + 8), (CStringT*)&a));
+        Assert.Equal(0, Module1.CompareElements((CStringT*)(first + 8), (CStringT*)(second + 8)));
+        Assert.Throws<CInvalidArgException>(() => Module1.CompareElements((CStringT*)(first + 8), null));
         // RemoveHead: the node is unlinked, then freed.
         *(int*)(list + 4) = second;
-        Module1.bcr((CStringTList*)list, (CStringTList.CNode*)first);
+        Module1.FreeNode((CStringTList*)list, (CStringTList.CNode*)first);
         Assert.Equal((first, 1), (*(int*)(list + 16), *(int*)(list + 12)));
         Assert.False(Live(a));
-        Module1.axm((CStringTList*)list);
+        Module1.RemoveAll((CStringTList*)list);
         Assert.Equal((0, 0, 0, 0), (*(int*)(list + 4), *(int*)(list + 12), *(int*)(list + 16), *(int*)(list + 20)));
         Assert.False(Live(b) || Live(block));
         list = List(Text("z"));
         block = *(int*)(list + 20);
-        Module1.bcr((CStringTList*)list, (CStringTList.CNode*)*(int*)(list + 4));
+        Module1.FreeNode((CStringTList*)list, (CStringTList.CNode*)*(int*)(list + 4));
         Assert.Equal((0, 0, 0), (*(int*)(list + 4), *(int*)(list + 16), *(int*)(list + 20)));
         Assert.False(Live(block));
     }
@@ -372,8 +372,8 @@ public unsafe class Jobs
     [Fact]
     public void HResultToException()
     {
-        Assert.Throws<CMemoryException>(() => Module1.axn(unchecked((int)0x8007000E)));
-        Assert.Equal(unchecked((int)0x80004005), Assert.Throws<COleException>(() => Module1.axn(unchecked((int)0x80004005))).m_sc);
+        Assert.Throws<CMemoryException>(() => Module1.AtlThrowImpl(unchecked((int)0x8007000E)));
+        Assert.Equal(unchecked((int)0x80004005), Assert.Throws<COleException>(() => Module1.AtlThrowImpl(unchecked((int)0x80004005))).m_sc);
     }
 
     [Fact]
@@ -381,9 +381,9 @@ public unsafe class Jobs
     {
         Crc32* crc = (Crc32*)Module1.@new(4);
         *(int*)crc = 7;
-        Module1.atv(crc);
+        Module1.Constructor(crc);
         Assert.Equal(0, *(int*)crc);
-        Module1.atz(crc, 0xCBF43926u);
+        Module1.SetValue(crc, 0xCBF43926u);
         Assert.Equal(0xCBF43926u, *(uint*)crc);
     }
 }
