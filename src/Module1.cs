@@ -297,7 +297,7 @@ internal unsafe partial class Module1
     internal static COleVariant* Constructor(COleVariant* p, char* lpszSrc)
     {
         *(short*)p = 0;
-        Module1.bpv(p, lpszSrc);
+        Module1.OperatorAssign(p, lpszSrc);
         return p;
     }
 
@@ -333,7 +333,7 @@ internal unsafe partial class Module1
                     {
                         chunk = remaining;
                     }
-                    Module1.bqf(ar, (void*)current, chunk * 4U);
+                    Module1.Write(ar, current, chunk * 4U);
                     remaining -= chunk;
                     current = (CBCGPGridRow**)((byte*)current + chunk * 4U);
                 }
@@ -360,7 +360,7 @@ internal unsafe partial class Module1
                     uint size = chunk * 4U;
                     // A short read means the archive ended early. It throws the end-of-file
                     // archive exception (3) rather than leaving part of the array filled.
-                    if (Module1.bqg(ar, (void*)current, size) != size)
+                    if (Module1.Read(ar, current, size) != size)
                     {
                         AfxThrowArchiveException(3, 0);
                         break;
@@ -374,8 +374,8 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Resets the list to empty and releases its block chain through bqu. Unlike the string list's
-    /// RemoveAll, no element is torn down, so node data must need no per-element cleanup.
+    /// Resets the list to empty and releases its block chain through FreeDataChain. Unlike the string
+    /// list's RemoveAll, no element is torn down, so node data must need no per-element cleanup.
     /// </summary>
     internal static void RemoveAll(CGridRowList* p)
     {
@@ -392,7 +392,7 @@ internal unsafe partial class Module1
         *(int*)((byte*)p + 16) = 0;
         *(int*)((byte*)p + 8) = 0;
         *(int*)((byte*)p + 4) = 0;
-        Module1.bqu(*(int*)((byte*)p + 20));
+        Module1.FreeDataChain(*(int*)((byte*)p + 20));
         *(int*)((byte*)p + 20) = 0;
     }
 
@@ -423,7 +423,7 @@ internal unsafe partial class Module1
                     {
                         chunk = remaining;
                     }
-                    Module1.bqf(ar, (void*)current, chunk * 4U);
+                    Module1.Write(ar, current, chunk * 4U);
                     remaining -= chunk;
                     current = (int*)((byte*)current + chunk * 4U);
                 }
@@ -448,7 +448,7 @@ internal unsafe partial class Module1
                         chunk = remaining;
                     }
                     uint size = chunk * 4U;
-                    if (Module1.bqg(ar, (void*)current, size) != size)
+                    if (Module1.Read(ar, current, size) != size)
                     {
                         AfxThrowArchiveException(3, 0);
                         break;
@@ -476,12 +476,12 @@ internal unsafe partial class Module1
         *(int*)((byte*)p + 16) = 0;
         *(int*)((byte*)p + 8) = 0;
         *(int*)((byte*)p + 4) = 0;
-        Module1.bqu(*(int*)((byte*)p + 20));
+        Module1.FreeDataChain(*(int*)((byte*)p + 20));
         *(int*)((byte*)p + 20) = 0;
     }
 
     /// <summary>
-    /// Tears down each element with bmu before the blocks are released. The fields are zeroed only
+    /// Tears down each element's string before the blocks are released. The fields are zeroed only
     /// after the walk, because the walk reads the head at offset 4.
     /// </summary>
     internal static void RemoveAll(CStringTList* p)
@@ -489,13 +489,13 @@ internal unsafe partial class Module1
         CStringTList.CNode* pNode;
         for (pNode = (CStringTList.CNode*)*(int*)((byte*)p + 4); pNode != null; pNode = (CStringTList.CNode*)*(int*)pNode)
         {
-            Module1.bmu((CStringT*)((byte*)pNode + 8));
+            Module1.Destructor((CStringT*)((byte*)pNode + 8));
         }
         *(int*)((byte*)p + 12) = 0;
         *(int*)((byte*)p + 16) = 0;
         *(int*)((byte*)p + 8) = 0;
         *(int*)((byte*)p + 4) = 0;
-        Module1.bqu(*(int*)((byte*)p + 20));
+        Module1.FreeDataChain(*(int*)((byte*)p + 20));
         *(int*)((byte*)p + 20) = 0;
     }
 
@@ -550,7 +550,7 @@ internal unsafe partial class Module1
 
     internal static void ayv(ST_IMAP_INFO* p)
     {
-        Module1.bmu((CStringT*)((byte*)p + 8));
+        Module1.Destructor((CStringT*)((byte*)p + 8));
     }
 
     internal static void ayw(CBCGPGridCtrlFilter1* p)
@@ -662,7 +662,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Null input on either side throws. The result is 1 when bna returns 0 and 0 otherwise.
+    /// Null input on either side throws. The result is 1 when Compare returns 0 and 0 otherwise.
     /// </summary>
     internal static int CompareElements(CStringT* pElement1, CStringT* pElement2)
     {
@@ -671,7 +671,7 @@ internal unsafe partial class Module1
             AfxThrowInvalidArgException();
         }
         int result;
-        if (Module1.bna(pElement1, Module1.bmr((CSimpleStringT*)pElement2)) != 0)
+        if (Module1.Compare(pElement1, Module1.GetString((CSimpleStringT*)pElement2)) != 0)
         {
             result = 0;
         }
@@ -937,7 +937,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void FreeNode(CStringTList* p, CStringTList.CNode* pNode)
     {
-        Module1.bmu((CStringT*)((byte*)pNode + 8));
+        Module1.Destructor((CStringT*)((byte*)pNode + 8));
         *(int*)pNode = *(int*)((byte*)p + 16);
         *(int*)((byte*)p + 16) = (int)pNode;
         *(int*)((byte*)p + 12) = *(int*)((byte*)p + 12) - 1;
@@ -973,7 +973,7 @@ internal unsafe partial class Module1
                     {
                         chunk = remaining;
                     }
-                    Module1.bqf(ar, (void*)current, chunk * 4U);
+                    Module1.Write(ar, current, chunk * 4U);
                     remaining -= chunk;
                     current = (CBCGPGridItem**)((byte*)current + chunk * 4U);
                 }
@@ -998,7 +998,7 @@ internal unsafe partial class Module1
                         chunk = remaining;
                     }
                     uint size = chunk * 4U;
-                    if (Module1.bqg(ar, (void*)current, size) != size)
+                    if (Module1.Read(ar, current, size) != size)
                     {
                         AfxThrowArchiveException(3, 0);
                         break;
@@ -1026,7 +1026,7 @@ internal unsafe partial class Module1
         *(int*)((byte*)p + 16) = 0;
         *(int*)((byte*)p + 8) = 0;
         *(int*)((byte*)p + 4) = 0;
-        Module1.bqu(*(int*)((byte*)p + 20));
+        Module1.FreeDataChain(*(int*)((byte*)p + 20));
         *(int*)((byte*)p + 20) = 0;
     }
 

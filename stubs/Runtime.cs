@@ -70,18 +70,18 @@ internal unsafe partial class Module1
     }
 
     // CStringT: the destructor, Compare (ordinal, 0 when equal) and GetString.
-    internal static void bmu(CStringT* p)
+    internal static void Destructor(CStringT* p)
     {
         Module1.delete((void*)*(int*)p);
         *(int*)p = 0;
     }
 
-    internal static int bna(CStringT* p, char* psz)
+    internal static int Compare(CStringT* p, char* psz)
     {
-        return string.CompareOrdinal(new string(Module1.bmr((CSimpleStringT*)p)), new string(psz));
+        return string.CompareOrdinal(new string(Module1.GetString((CSimpleStringT*)p)), new string(psz));
     }
 
-    internal static char* bmr(CSimpleStringT* p)
+    internal static char* GetString(CSimpleStringT* p)
     {
         return (char*)*(int*)p;
     }
@@ -114,7 +114,7 @@ internal unsafe partial class Module1
     }
 
     // COleVariant::operator=(LPCTSTR): a VT_BSTR holding a new copy of the text.
-    internal static COleVariant* bpv(COleVariant* p, char* lpszSrc)
+    internal static COleVariant* OperatorAssign(COleVariant* p, char* lpszSrc)
     {
         VariantClear((tagVARIANT*)p);
         ((tagVARIANT*)p)->vt = 8;
@@ -123,13 +123,13 @@ internal unsafe partial class Module1
     }
 
     // CArchive::Write and Read on the archive's buffer; Read gives fewer bytes where the buffer ends.
-    internal static void bqf(CArchive* ar, void* lpBuf, uint nMax)
+    internal static void Write(CArchive* ar, void* lpBuf, uint nMax)
     {
         Buffer.MemoryCopy(lpBuf, (void*)ar->m_lpBufCur, nMax, nMax);
         ar->m_lpBufCur += (int)nMax;
     }
 
-    internal static uint bqg(CArchive* ar, void* lpBuf, uint nMax)
+    internal static uint Read(CArchive* ar, void* lpBuf, uint nMax)
     {
         uint count = Math.Min(nMax, (uint)(ar->m_lpBufMax - ar->m_lpBufCur));
         Buffer.MemoryCopy((void*)ar->m_lpBufCur, lpBuf, count, count);
@@ -138,7 +138,7 @@ internal unsafe partial class Module1
     }
 
     // CPlex::FreeDataChain: each block starts with the address of the next.
-    internal static void bqu(int pBlocks)
+    internal static void FreeDataChain(int pBlocks)
     {
         while (pBlocks != 0)
         {
