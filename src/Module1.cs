@@ -231,16 +231,7 @@ internal unsafe partial class Module1
                 double rightCeiling = Math.Ceiling(right);
                 rightValue = rightCeiling - (right - rightCeiling);
             }
-            bool result;
-            if (leftValue > rightValue)
-            {
-                result = true;
-            }
-            else
-            {
-                result = false;
-            }
-            return result;
+            return leftValue > rightValue;
         }
         return false;
     }
@@ -679,7 +670,7 @@ internal unsafe partial class Module1
         {
             result = 1;
         }
-        return (byte)result;
+        return result;
     }
 
     internal static CRuntimeClass* azv()
