@@ -85,9 +85,9 @@ internal unsafe partial class Module1
         SendMessageW(*(int*)((byte*)pList + 32), 4099u, 1u, ImageList_Create(cx, cy, 1u, 1, 1));
     }
 
-    internal static int bel(CDlgRecoveryProgress* p)
+    internal static int OnInitDialog(CDlgRecoveryProgress* p)
     {
-        Module1.bnr((CBCGPDialog*)p);
+        Module1.OnInitDialog((CBCGPDialog*)p);
         Module1.ben(p);
         return 1;
     }
@@ -106,7 +106,7 @@ internal unsafe partial class Module1
             1001, 1002, 1003, 1004, 1005, 1006, 1007, 1008, 1009, 1011, 1012, 1013,
             1024, 1025, 1026, 1027, 1028, 1029, 1032, 1036, 1040, 1041, 1042, 1043),
         Module1.Dialog<CDlgPstTo365WelcomeScreen>(&Module1.bdg, &Module1.bdh, null, &Module1.bdj, 1001, 1002, 1038),
-        Module1.Dialog<CDlgRecoveryProgress>(&Module1.bea, &Module1.beb, &Module1.bel, &Module1.bei, 1, 1001, 1002, 1003, 1023),
+        Module1.Dialog<CDlgRecoveryProgress>(&Module1.bea, &Module1.beb, &Module1.OnInitDialog, &Module1.bei, 1, 1001, 1002, 1003, 1023),
         Module1.Dialog<CDlgSaveAs>(&Module1.beu, &Module1.bev, &Module1.bex, null, 1041),
     };
 

@@ -726,7 +726,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static int baq(CDlgPleaseWaitDlg* p)
     {
-        Module1.bnr((CBCGPDialog*)p);
+        Module1.OnInitDialog((CBCGPDialog*)p);
         SetTimer(*(int*)((byte*)p + 32), 1u, 1000u, 0);
         *(int*)((byte*)p + 604) = 1;
         return 1;
@@ -1193,7 +1193,7 @@ internal unsafe partial class Module1
 
     internal static int bex(CDlgSaveAs* p)
     {
-        Module1.bnr((CBCGPDialog*)p);
+        Module1.OnInitDialog((CBCGPDialog*)p);
         // Checks control 1041 during init. GetDlgItem's result is used without a null test, so the dialog
         // template must contain 1041.
         SendMessageW(*(int*)((byte*)Module1.GetDlgItem((CWnd*)p, 1041) + 32), 241u, 1u, 0);

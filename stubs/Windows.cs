@@ -55,7 +55,7 @@ internal unsafe partial class Module1
             name = typeof(T).Name, size = (uint)sizeof(T), template = template,
             DoDataExchange = (delegate*<void*, CDataExchange*, void>)ddx,
             GetMessageMap = (delegate*<void*, AFX_MSGMAP*>)map,
-            OnInitDialog = init != null ? (delegate*<void*, int>)init : (delegate*<void*, int>)(delegate*<CBCGPDialog*, int>)&Module1.bnr,
+            OnInitDialog = init != null ? (delegate*<void*, int>)init : (delegate*<void*, int>)(delegate*<CBCGPDialog*, int>)&Module1.OnInitDialog,
             PreTranslateMessage = pre != null ? (delegate*<void*, tagMSG*, int>)pre : (delegate*<void*, tagMSG*, int>)(delegate*<CBCGPDialog*, tagMSG*, int>)&Module1.bse,
         };
     }
@@ -353,7 +353,7 @@ internal unsafe partial class Module1
 
     // CBCGPDialog::OnInitDialog, PreTranslateMessage, OnSize, OnCreate and OnSysCommand; CDialog::OnOK and
     // OnCancel; CWnd::Default.
-    internal static int bnr(CBCGPDialog* p)
+    internal static int OnInitDialog(CBCGPDialog* p)
     {
         Module1.Exchange(p, 0);
         return 1;
